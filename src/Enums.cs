@@ -14,16 +14,3 @@ public enum SoundSubject
     Ice,
     Snow
 }
-
-/// <summary>
-/// Screens and popups the game can be showing.
-/// </summary>
-public enum ScreenStates
-{
-    World,
-    VIPPopup,
-    NoPlaysPopup,
-    Reward,
-    Game,
-    Decoration
-}

@@ -65,7 +65,7 @@ public class LevelButton : MonoBehaviour
         }
     }
 
-    public void CreateSubTile(Sprite sprite, Vector3Int coords)
+    public void CreateSubTile(Sprite sprite, UnityEngine.Vector3Int coords)
     {
         var newSubTile_Image = Instantiate(_subTilePrefab, transform);
         newSubTile_Image.sprite = sprite;

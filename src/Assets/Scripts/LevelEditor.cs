@@ -53,9 +53,9 @@ namespace Assets.Scripts
                 return;
             }
 
-            // add: true gives a global type an internal type the first time it is used in this
+            // insertIfDoesntExist: true gives a global type an internal type the first time it is used in this
             // level.
-            LevelData.TileInternalTypeCoords[tile.Coord] = LevelData.GetInternalTypeByGlobalType(type, add: true);
+            LevelData.TileInternalTypeCoords[tile.Coord] = LevelData.GetInternalTypeByGlobalType(type, insertIfDoesntExist: true);
         }
 
         private void Undo()

@@ -67,7 +67,7 @@ namespace Assets.Scripts
                     var sizeX = TileManager.instance.Metadata.Tiles[type].TileSize.x;
                     var sizeY = TileManager.instance.Metadata.Tiles[type].TileSize.y;
 
-                    tile.Init((int)tile.Coord.x, (int)tile.Coord.y, (int)tile.Coord.z, defaultHeight: 0, sizeX, sizeY);
+                    tile.Init((int)tile.Coord.x, (int)tile.Coord.y, (int)tile.Coord.z, decorationLevel: 0, sizeX, sizeY);
                 }
             });
                 
