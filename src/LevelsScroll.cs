@@ -53,7 +53,7 @@ public class LevelsScroll : MonoBehaviour
             bool isCompleted = false;
             if (levelState != null)
             {
-                isCompleted = true;
+                isCompleted = levelState.IsCompleted;
                 // Looks up the same entry again by name; the first match wins if names repeat.
                 var currentLevelData = _metadata.LevelThumbnailsData.First((c) => c.LevelName == level.LevelName);
                 if (levelState.DidPaidDecoration)

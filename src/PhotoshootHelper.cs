@@ -107,10 +107,10 @@ public class PhotoshootHelper : MonoBehaviour
             }
         }
 
-        // Maximum x becomes a width; 40 to 199 gives 159, so the last opaque column is dropped.
-        boundingBox.width -= boundingBox.x;
+        // Maximum x becomes a width; 40 to 199 gives 160 columns.
+        boundingBox.width = boundingBox.width - boundingBox.x + 1;
 
-        // With 159 columns and a ratio of 0.8 the height becomes 127, counted up from the lowest
+        // With 160 columns and a ratio of 0.8 the height becomes 128, counted up from the lowest
         // opaque row.
         if (_heightToWidth > 0)
         {
@@ -138,9 +138,7 @@ public class PhotoshootHelper : MonoBehaviour
 
         byte[] bytes = tex.EncodeToPNG();
 
-        // No separator is added, so the file lands beside the Icons folder with the level number
-        // appended to its name.
-        var path = SavesPath + GameLogic.instance.CurrentLevel + ".png";
+        var path = Path.Combine(SavesPath, GameLogic.instance.CurrentLevel + ".png");
 
         File.WriteAllBytes(path, bytes);
 

@@ -68,7 +68,7 @@ public class TileButton : MonoBehaviour, IPointerClickHandler
         else
         {
             _tileImage.sprite = TileManager.instance.GetTileSpriteByType(type, isLevelTile);
-            TileData tileData = TileManager.instance.GetTileDataByType(type);
+            TileData tileData = TileManager.instance.GetTileDataByType(type, false);
             if (tileData.IsDecoration)
             {
                 UpdateDecorationUI(tileData);

@@ -130,12 +130,7 @@ namespace Assets.Scripts
                 TileManager.instance.DisplaySingleRow(0);
             }
 
-            // A level state that exists but is not completed is not stored here, so
-            // _currentLevelState keeps the earlier value.
-            if (levelState == null)
-            {
-                _currentLevelState = new LevelState();
-            }
+            _currentLevelState = levelState ?? new LevelState();
 
             SetDecorationsPanelVisibilityByState();
         }
@@ -203,7 +198,9 @@ namespace Assets.Scripts
 
                 if (_levelData.Size.y - 1 == _currentRow) // end
                 {
-                    LevelFinished();
+                    // A level opened completed is already at its decorations.
+                    if (!_levelWasCompleted)
+                        LevelFinished();
                     return;
                 }
 
@@ -213,10 +210,10 @@ namespace Assets.Scripts
                     return;
                 }
 
-                // A next row with zero remaining tiles is not advanced here; it waits for the next
-                // call.
+                // A next row with nothing left to colour is passed at once.
                 TileManager.instance.SetRowVisibility(_currentRow, true);
                 _currentTiles = TileManager.instance.GetRowTileCount(_currentRow);
+                TestForRowContent();
             }
         }
 
@@ -231,6 +228,7 @@ namespace Assets.Scripts
             _levelWasCompleted = true;
             AnimationUtils.SafeInvoke(LevelCompleted);
             StartDecoration();
+            _currentLevelState.IsCompleted = true;
             SaveCurrentLevelState();
         }
 
