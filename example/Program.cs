@@ -29,6 +29,7 @@ public static class Program
         Host.Reset(Path.GetFullPath(dataFolder));
         Host.SetScreen(1080, 1920);
         Host.RegisterScene("Game", 0, GameScene.Build);
+        Host.RegisterScene("LevelEditor", 1, LevelEditorScene.Build);
         SceneManager.LoadScene(scene);
         Host.Step();
     }

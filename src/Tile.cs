@@ -315,6 +315,12 @@ public class Tile : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, I
             return;
         }
 
+        if (eventData.button == PointerEventData.InputButton.Right)
+        {
+            Erased.SafeInvoke(this);
+            return;
+        }
+
         Clicked.SafeInvoke(this);
     }
 

@@ -38,6 +38,7 @@ namespace UnityEngine
         public static void Reset(string dataPath)
         {
             Engine.Reset();
+            System.IO.Directory.CreateDirectory(dataPath);
             Application.persistentDataPath = dataPath;
             PlayerPrefs.Reload();
         }
