@@ -158,17 +158,7 @@ public static class Commands
         throw new ArgumentException($"No menu item '{item}' on {target.name}");
     }
 
-    private static void Invoke(MethodInfo method, object target, object[] args)
-    {
-        try
-        {
-            method.Invoke(target, args);
-        }
-        catch (TargetInvocationException e)
-        {
-            Debug.LogException(e.InnerException);
-        }
-    }
+    private static void Invoke(MethodInfo method, object target, object[] args) => Host.Dispatch(() => method.Invoke(target, args));
 
     /// <summary>
     /// Each active object, one a line, with a path the commands take, and what it shows.

@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
 using Assets.Scripts;
+using Assets.Game.Scripts.Logic;
+using Assets.Game.Scripts.UI;
 using Assets.Scripts.UI;
+using QuadeVo.AtoB;
 using UnityEngine;
 using UnityEngine.UI;
 using static Kit;
@@ -17,7 +20,7 @@ internal static class GameScene
         var grayscale = Material("Grayscale");
         var subTilePrefab = Image(Prefab("SubTile", 32, 32), "subtile");
 
-        Add<Camera>(Obj("Main Camera"));
+        var mainCamera = Add<Camera>(Obj("Main Camera"));
         var photoCamera = Add<Camera>(Obj("Photo Camera"));
 
         var board = Obj("Board", null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height);
@@ -29,7 +32,7 @@ internal static class GameScene
         Add<PinchZoom>(board, "canvas", boardCanvas, "_panner", panner);
 
         var ui = Obj("UI", null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height);
-        Add<Canvas>(ui);
+        var canvas = Add<Canvas>(ui);
         var toolbar = Obj("Toolbar", ui, 0, -860, 1080, 200);
         var viewport = Obj("Viewport", toolbar, 0, 0, 1000, 180);
         var toolbarButtons = Obj("Buttons", viewport);
@@ -37,7 +40,8 @@ internal static class GameScene
         var decorationButtons = Obj("Buttons", decorations);
         var share = Button("Share", decorations, null, 400);
         var wallet = Obj("Wallet", ui, 350, 880, 300, 100);
-        Image("Coin", wallet, "coin", null, -100, 0, 80, 80);
+        var coin = Image("Coin", wallet, "coin", null, -100, 0, 80, 80);
+        var gem = Image("Gem", wallet, "gem", null, -100, -60, 40, 40);
         var balance = Label("Balance", wallet, "0", 40);
         var back = Button("Back", ui, null, -450, 880);
         var vip = Button("VIP", ui, null, -450, 700);
@@ -87,9 +91,14 @@ internal static class GameScene
         var debugPanel = Obj("Panel", debug, active: false);
         var ads = Button("Ads", debugPanel, null, 0, -120);
         var deleteProgress = Button("DeleteProgress", debugPanel, null, 0, -240);
-        var debugComponent = Add<DebugPanel>(debug, "_panel", debugPanel, "_toggleButton", Button("Toggle", debug), "_adsButton", ads,
+        var debugToggle = Button("Toggle", debug);
+        var debugComponent = Add<DebugPanel>(debug, "_panel", debugPanel, "_toggleButton", debugToggle, "_adsButton", ads,
             "_adsBtnText", Label("Text", ads.gameObject));
         deleteProgress.onClick.AddListener(debugComponent.DeletePlayerProgression);
+        var hitScaler = Add<HitScaler>(debugToggle.gameObject);
+        debugToggle.onClick.AddListener(() => hitScaler.Hit());
+        Flights(mainCamera, canvas, wallet, coin.gameObject, gem.gameObject, claim, debugPanel);
+        UiPieces(ui);
 
         var game = Obj("Game");
         var photoshoot = Add<PhotoshootHelper>(game, "_objectContainer", tiles.transform, "_camera", photoCamera);
@@ -120,6 +129,56 @@ internal static class GameScene
         Add<IronSourceManager>(game);
         Add<RateGame>(game);
         Add<GameManager>(game, "LimitPlays", true, "_playsPerDay", 2);
+    }
+
+    /// <summary>
+    /// Coin and gem flights: the controller, the receiver at the wallet, a sender of coins on the
+    /// reward's claim button and QuadeVo's Example (gems) on a debug button.
+    /// </summary>
+    private static void Flights(Camera camera, Canvas canvas, GameObject wallet, GameObject coin, GameObject gem, Button claim, GameObject debugPanel)
+    {
+        BesierPointInput Point(GameObject go) => new BesierPointInput { Point = go.transform, Canvas = canvas };
+        var item = Prefab("Item", 50, 50);
+        var rotationOffset = Obj("RotationOffset", item);
+        var bodyHolder = Obj("BodyHolder", rotationOffset);
+        var bodies = Set(new ItemsBodies(), "Bodies", new System.Collections.Generic.List<ItemsBody>
+        {
+            new ItemsBody { Name = "Coins", Body = Image(Prefab("Coin", 40, 40), "coin").gameObject },
+            new ItemsBody { Name = "Gems", Body = Image(Prefab("Gem", 40, 40), "gem").gameObject }
+        });
+        Add<AtoBFxController>(Obj("AtoB"), "_mainCamera", camera, "_bodies", bodies,
+            "_itemBasePrefab", Add<AtoBItem>(item, "RotationOffset", rotationOffset.transform, "BodyHolder", bodyHolder.transform));
+        Add<AtoBReceiver>(wallet, "CoinsInput", Point(coin), "StarsInput", Point(gem));
+        var preset = ScriptableObject.CreateInstance<MotionPresetScriptable>();
+        preset.Data = new MotionData { Duration = 1, StartDelay = 0.1f };
+        claim.onClick.AddListener(Add<AtoBSender>(claim.gameObject, "_type", BodyType.Coins, "Count", 5, "_motionPreset", preset,
+            "_inputPointA", Point(claim.gameObject)).StartFx);
+        var fx = Button("Fx", debugPanel, null, 0, -360);
+        fx.onClick.AddListener(Add<Example>(fx.gameObject, "_type", BodyType.Gems, "Count", 3, "_motionPreset", preset,
+            "_inputPointA", Point(fx.gameObject), "_inputPointB", Point(gem), "_anim", Add<Animator>(wallet), "_trigger", "Bump").StartFx);
+    }
+
+    /// <summary>
+    /// The continue and game-over screens, hidden until a caller shows them, and the small UI
+    /// pieces.
+    /// </summary>
+    private static void UiPieces(GameObject ui)
+    {
+        var continueScreen = Obj("ContinueScreen", ui, w: 800, h: 800, active: false);
+        Add<ContinueScreen>(continueScreen, "RVButton", Button("RV", continueScreen, null, 0, -100),
+            "SkipButton", Button("Skip", continueScreen, null, 0, -250), "_scoreText", Label("Score", continueScreen, "", 0, 200),
+            "_highScoreText", Label("HighScore", continueScreen, "", 0, 120), "fillBack", Image("FillBack", continueScreen, "bar", null, 0, 50, 400, 20),
+            "fillFront", Image("FillFront", continueScreen, "bar", null, 0, 50, 400, 20));
+        var gameOver = Obj("GameOverScreen", ui, w: 800, h: 800, active: false);
+        var gameOverScreen = Add<GameOverScreen>(gameOver, "_scoreText", Label("Score", gameOver, "", 0, 200),
+            "_highScoreText", Label("HighScore", gameOver, "", 0, 120));
+        Button("PlayAgain", gameOver, gameOverScreen.OnClickedPlayAgain, 0, -100);
+        Button("Box", gameOver, gameOverScreen.OnClickedBox, 0, -220);
+        Button("Lobby", gameOver, gameOverScreen.OnClickedBackToLobby, 0, -340);
+
+        Add<ScrollBar>(Image("ScrollBar", ui, "bar", null, 0, 780, 400, 20).gameObject);
+        Add<SinRot>(Image("Spinner", ui, "spinner", null, 450, 700, 60, 60).gameObject);
+        Add<MultiplatformUIState>(Obj("Platform", ui));
     }
 
     internal static Tile TilePrefab(Image subTilePrefab, Material grayscale)

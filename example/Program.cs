@@ -28,6 +28,7 @@ public static class Program
     {
         Host.Reset(Path.GetFullPath(dataFolder));
         Host.SetScreen(1080, 1920);
+        Host.Platform = RuntimePlatform.Android;
         Host.RegisterScene("Game", 0, GameScene.Build);
         Host.RegisterScene("LevelEditor", 1, LevelEditorScene.Build);
         SceneManager.LoadScene(scene);

@@ -335,15 +335,7 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             time += deltaTime;
             realtime += deltaTime;
-
-            foreach (var mono in Behaviours.ToArray())
-            {
-                if (!mono.destroyed && mono.onEnableCalled && !mono.started)
-                {
-                    mono.started = true;
-                    Call(mono, "Start");
-                }
-            }
+            RunStarts();
 
             foreach (var mono in Behaviours.ToArray())
             {
@@ -388,6 +380,22 @@ namespace UnityEngine
                 var scene = pendingScene;
                 pendingScene = null;
                 LoadScene(scene);
+            }
+        }
+
+        /// <summary>
+        /// Start for behaviours enabled since the last frame; before Update, and before input
+        /// events reach the scripts.
+        /// </summary>
+        internal static void RunStarts()
+        {
+            foreach (var mono in Behaviours.ToArray())
+            {
+                if (!mono.destroyed && mono.onEnableCalled && !mono.started)
+                {
+                    mono.started = true;
+                    Call(mono, "Start");
+                }
             }
         }
 

@@ -125,8 +125,28 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// An exception thrown by a handler is printed as an error, as Unity's event system does.
+        /// Runs host input as the engine's event system would: after pending Starts, with a scene
+        /// load kept to the frame's end, and an exception printed as an error.
         /// </summary>
+        public static void Dispatch(Action action)
+        {
+            Engine.RunStarts();
+            bool wasInFrame = Engine.inFrame;
+            Engine.inFrame = true;
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e is System.Reflection.TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+            }
+            finally
+            {
+                Engine.inFrame = wasInFrame;
+            }
+        }
+
         private static void Send<T>(GameObject target, Action<T> send, bool bubble = true)
         {
             var handlerObject = bubble ? Handler<T>(target) : target;
@@ -142,14 +162,7 @@ namespace UnityEngine
                     continue;
                 }
 
-                try
-                {
-                    send(handler);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                Dispatch(() => send(handler));
             }
         }
     }
