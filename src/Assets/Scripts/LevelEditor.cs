@@ -53,8 +53,8 @@ namespace Assets.Scripts
                 return;
             }
 
-            // insertIfDoesntExist: true gives a global type an internal type the first time it is used in this
-            // level.
+            // insertIfDoesntExist: true gives a global type an internal type the first time it is
+            // used in this level.
             LevelData.TileInternalTypeCoords[tile.Coord] = LevelData.GetInternalTypeByGlobalType(type, insertIfDoesntExist: true);
         }
 
