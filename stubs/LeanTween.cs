@@ -7,13 +7,9 @@ using UnityEngine;
 public enum LeanTweenType
 {
     linear,
-    easeInQuad,
-    easeOutQuad,
     easeInOutQuad,
     easeInCubic,
-    easeOutCubic,
     easeInOutCubic,
-    easeInSine,
     easeOutSine,
     easeInOutSine,
     easeInCirc,
@@ -107,13 +103,9 @@ public class LTDescr
         const float back = 1.70158f;
         switch (type)
         {
-            case LeanTweenType.easeInQuad: return t => t * t;
-            case LeanTweenType.easeOutQuad: return t => 1 - (1 - t) * (1 - t);
             case LeanTweenType.easeInOutQuad: return t => t < 0.5f ? 2 * t * t : 1 - Mathf.Pow(-2 * t + 2, 2) / 2;
             case LeanTweenType.easeInCubic: return t => t * t * t;
-            case LeanTweenType.easeOutCubic: return t => 1 - Mathf.Pow(1 - t, 3);
             case LeanTweenType.easeInOutCubic: return t => t < 0.5f ? 4 * t * t * t : 1 - Mathf.Pow(-2 * t + 2, 3) / 2;
-            case LeanTweenType.easeInSine: return t => 1 - Mathf.Cos(t * Mathf.PI / 2);
             case LeanTweenType.easeOutSine: return t => Mathf.Sin(t * Mathf.PI / 2);
             case LeanTweenType.easeInOutSine: return t => -(Mathf.Cos(Mathf.PI * t) - 1) / 2;
             case LeanTweenType.easeInCirc: return t => 1 - Mathf.Sqrt(1 - t * t);

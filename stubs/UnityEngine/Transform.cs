@@ -58,17 +58,6 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
 
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null)
-            {
-                return;
-            }
-
-            _parent.children.Remove(this);
-            _parent.children.Insert(Math.Clamp(index, 0, _parent.children.Count), this);
-        }
-
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Vector3 position
