@@ -167,9 +167,10 @@ public static class Commands
     {
         if (from == null)
         {
-            foreach (var root in Host.SceneRoots)
+            var roots = Host.SceneRoots.Select(r => r.transform).ToList();
+            foreach (var root in roots)
             {
-                Show(root, Segment(root.transform, Host.SceneRoots.Select(r => r.transform).ToList()));
+                Show(root.gameObject, Segment(root, roots));
             }
         }
         else
@@ -186,9 +187,10 @@ public static class Commands
         }
 
         Console.WriteLine(path + Describe(go));
-        foreach (Transform child in go.transform)
+        var children = go.transform.Cast<Transform>().ToList();
+        foreach (var child in children)
         {
-            Show(child.gameObject, path + "/" + Segment(child, go.transform.Cast<Transform>().ToList()));
+            Show(child.gameObject, path + "/" + Segment(child, children));
         }
     }
 
