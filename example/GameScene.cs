@@ -80,6 +80,7 @@ internal static class GameScene
         var vipPanel = Obj("VIPPopup", ui, w: 800, h: 800, active: false);
         Label("Title", vipPanel, "Become a VIP", 0, 200);
         var vipClose = Button("Close", vipPanel, null, 300, 300);
+        var buy = Button("Buy", vipPanel, null, 0, -200);
         var noPlays = Obj("NoPlaysPopup", ui, w: 800, h: 800, active: false);
         Label("Title", noPlays, "No more plays today", 0, 200);
         var countdown = Label("Countdown", noPlays);
@@ -122,6 +123,16 @@ internal static class GameScene
             "_gradientlevelCompleted", new Color(1, 0.8f, 0.2f), "_gradientVIP", new Color(0.6f, 0.3f, 0.9f),
             "_gradientReward", new Color(0.3f, 0.9f, 0.5f), "_gradientNoPlays", new Color(0.9f, 0.3f, 0.3f));
         noPlaysVip.onClick.AddListener(() => uiManager.OpenVIPPopupByTrigger("No plays popup"));
+        buy.onClick.AddListener(() =>
+        {
+            var paid = Billing.Buy("VIP");
+            if (paid)
+            {
+                GameManager.instance.IsPremium = true;
+            }
+
+            uiManager.NotifyPurchase(paid);
+        });
         Add<SharedUi>(game, "_lobbyButtons", lobby, "_collection", levelsScroll);
         var sets = Enum.GetValues<SoundSubject>().Select(s => new SoundSet { Subject = s, Clips = new[] { Clip(s + "1"), Clip(s + "2") } }).ToArray();
         Add<SoundPlayer>(game, "_sets", sets, "_audioSource", Add<AudioSource>(game));

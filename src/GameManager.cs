@@ -29,7 +29,7 @@ public class GameManager : MonoSingleton<GameManager>
     public static event Action<int> CoinBalanceChanged;
 
     /// <summary>
-    /// Nothing in this game sells VIP, so a player is never premium unless a test says so.
+    /// Set when the VIP popup's purchase is paid; false otherwise.
     /// </summary>
     public bool IsPremium { get; set; }
 

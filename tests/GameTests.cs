@@ -309,12 +309,26 @@ public class GameTests
     }
 
     [Fact]
-    public void PurchaseNotice_ShowsThenHides()
+    public void VipBuyButton_FailsUnpaidAndMakesThePlayerPremiumWhenPaid()
     {
-        using var play = Play.Game().Run("call Game GameUIManager.NotifyPurchase True");
-        Assert.True(play.Shown("UI/PurchaseCompleted"));
+        using var play = Play.Game().Run("click UI/VIP", "click UI/VIPPopup/Buy");
+        Assert.True(play.Shown("UI/PurchaseFailed"));
+        Assert.False(GameManager.instance.IsPremium);
 
         play.Run("wait 4");
-        Assert.False(play.Active("UI/PurchaseCompleted"));
+        Assert.False(play.Active("UI/PurchaseFailed"));
+
+        Billing.Paid = true;
+        try
+        {
+            play.Run("click UI/VIPPopup/Buy");
+        }
+        finally
+        {
+            Billing.Paid = false;
+        }
+
+        Assert.True(play.Shown("UI/PurchaseCompleted"));
+        Assert.True(GameManager.instance.IsPremium);
     }
 }
