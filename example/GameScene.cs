@@ -14,6 +14,11 @@ using static Kit;
 /// </summary>
 internal static class GameScene
 {
+    /// <summary>
+    /// The live scene's continue screen, hidden by the example, its caller, on an answer.
+    /// </summary>
+    private static GameObject _continueScreen;
+
     internal static void Build()
     {
         var metadata = Metadata();
@@ -180,6 +185,9 @@ internal static class GameScene
             "SkipButton", Button("Skip", continueScreen, null, 0, -250), "_scoreText", Label("Score", continueScreen, "", 0, 200),
             "_highScoreText", Label("HighScore", continueScreen, "", 0, 120), "fillBack", Image("FillBack", continueScreen, "bar", null, 0, 50, 400, 20),
             "fillFront", Image("FillFront", continueScreen, "bar", null, 0, 50, 400, 20));
+        _continueScreen = continueScreen;
+        ContinueScreen.Continue -= OnContinue;
+        ContinueScreen.Continue += OnContinue;
         var gameOver = Obj("GameOverScreen", ui, w: 800, h: 800, active: false);
         var gameOverScreen = Add<GameOverScreen>(gameOver, "_scoreText", Label("Score", gameOver, "", 0, 200),
             "_highScoreText", Label("HighScore", gameOver, "", 0, 120));
@@ -190,6 +198,12 @@ internal static class GameScene
         Add<ScrollBar>(Image("ScrollBar", ui, "bar", null, 0, 780, 400, 20).gameObject);
         Add<SinRot>(Image("Spinner", ui, "spinner", null, 450, 700, 60, 60).gameObject);
         Add<MultiplatformUIState>(Obj("Platform", ui));
+    }
+
+    private static void OnContinue(bool answer)
+    {
+        Debug.Log("Continue: " + answer);
+        _continueScreen.SetActive(false);
     }
 
     internal static Tile TilePrefab(Image subTilePrefab, Material grayscale)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Scripts;
@@ -52,29 +51,19 @@ public class UiPiecesTests
     [Fact]
     public void ContinueScreen_CountsDownAndContinuesOnlyAfterADeliveredAd()
     {
-        using var play = Play.Game();
-        var results = new List<bool>();
-        Action<bool> onContinue = results.Add;
-        ContinueScreen.Continue += onContinue;
-        try
-        {
-            play.Run("call UI/ContinueScreen ContinueScreen.Show 1234 5678", "wait 2");
-            Assert.Equal("5,678", play.Text("UI/ContinueScreen/HighScore"));
-            Assert.InRange(play.Get<Image>("UI/ContinueScreen/FillFront").fillAmount, 0.45f, 0.55f);
-            Assert.False(play.Active("UI/Menu/Lobby"));
+        const string show = "call UI/ContinueScreen ContinueScreen.Show 1234 5678";
+        using var play = Play.Game().Run("scene Game", show, "wait 2");
+        Assert.Equal("5,678", play.Text("UI/ContinueScreen/HighScore"));
+        Assert.InRange(play.Get<Image>("UI/ContinueScreen/FillFront").fillAmount, 0.45f, 0.55f);
+        Assert.False(play.Active("UI/Menu/Lobby"));
 
-            play.Run("click UI/ContinueScreen/RV");
-            IronSourceManager.instance.Deliver = false;
-            play.Run("click UI/ContinueScreen/RV", "click UI/ContinueScreen/Skip");
-            Assert.Equal(new[] { true, false, false }, results);
-
-            play.Run("wait 2");
-            Assert.True(results.Count > 3 && !results.Skip(3).Contains(true));
-        }
-        finally
-        {
-            ContinueScreen.Continue -= onContinue;
-        }
+        play.Run("click UI/ContinueScreen/RV");
+        Assert.False(play.Active("UI/ContinueScreen"));
+        IronSourceManager.instance.Deliver = false;
+        play.Run(show, "click UI/ContinueScreen/RV", show, "click UI/ContinueScreen/Skip", show, "wait 5");
+        Assert.False(play.Active("UI/ContinueScreen"));
+        Assert.Equal(new[] { "Continue: True", "Continue: False", "Continue: False", "Continue: False" },
+            play.Log.Split('\n').Where(line => line.StartsWith("Continue:")));
     }
 
     [Fact]
