@@ -290,9 +290,14 @@ public class GameTests
     {
         using var play = Play.Game().Run("call Game GameUIManager.SetState NoPlaysPopup True");
 
-        var text = play.Text("UI/NoPlaysPopup/Countdown");
-        Assert.Matches(@"^MORE IN \d\d:\d\d:\d\d$", text);
-        Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now - TimeSpan.Parse(text.Substring(8))).Duration().TotalSeconds, 0, 5);
+        // Two looks half a second apart: the count is the remaining time counted up to whole seconds.
+        foreach (var pause in new[] { 0, 500 })
+        {
+            System.Threading.Thread.Sleep(pause);
+            var text = play.Run("wait 0").Text("UI/NoPlaysPopup/Countdown");
+            Assert.Matches(@"^MORE IN \d\d:\d\d:\d\d$", text);
+            Assert.InRange((TimeSpan.Parse(text.Substring(8)) - (DateTime.Today.AddDays(1) - DateTime.Now)).TotalSeconds, 0, 1.5);
+        }
     }
 
     [Fact]
