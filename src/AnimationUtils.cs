@@ -78,8 +78,9 @@ public static class AnimationUtils
     {
         if (item == null)
         {
-            // A null item returns without removing a holder entry, so StartAnimationProcesses
-            // never sees the list empty and onCompleteAllItems is not called.
+            // A null item (no body for its type) still removes its holder entry, so the batch
+            // completes.
+            coroutinsHolder.RemoveAt(0);
             yield break;
         }
 

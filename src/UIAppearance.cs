@@ -49,18 +49,18 @@ public class UIAppearance : MonoBehaviour
     {
         IsShown = visibility;
         Vector2 target = visibility ? _pivotOnScreen : _pivotOffScreen;
-        if (!useTransition)
-        {
-            _rect.pivot = target;
-            return;
-        }
-
         // Covers Show being called before Awake has run.
         if (_rect == null)
         {
             _rect = GetComponent<RectTransform>();
         }
         
+        if (!useTransition)
+        {
+            _rect.pivot = target;
+            return;
+        }
+
         LeanTween.value(gameObject, _rect.pivot, target, _duration).setOnUpdate((Vector2 val) =>
         {
             _rect.pivot = val;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Scripts;
+using QuadeVo.AtoB;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -46,6 +47,13 @@ public class UiPiecesTests
         Assert.Equal("Gem(Clone)", Items()[0].transform.GetChild(0).GetChild(0).GetChild(0).name);
         play.Run("wait 2");
         Assert.Single(Regex.Matches(play.Log, "Animator Wallet: trigger Bump"));
+
+        var controller = play.Get<AtoBFxController>("AtoB");
+        var receiver = AtoBReceiver.instance;
+        controller.StartAtoB(2, "Stars", AtoBUtiles.CalculateSegment(receiver.CoinsInput, receiver.StarsInput, controller.MainCamera),
+            new MotionData(), onCompleteAllItems: () => finished++);
+        play.Run("wait 0.1");
+        Assert.Equal(2, finished);
     }
 
     [Fact]
@@ -110,5 +118,10 @@ public class UiPiecesTests
         Assert.Equal(new Vector2(0.5f, 0.5f), ((RectTransform)play.Find("UI/Wallet").transform).pivot);
         play.Run("click UI/VIP", "wait 0.5");
         Assert.Equal(new Vector2(0.5f, -0.5f), ((RectTransform)play.Find("UI/Wallet").transform).pivot);
+
+        var panel = new GameObject("Panel");
+        panel.SetActive(false);
+        panel.AddComponent<UIAppearance>().Show(false, false);
+        Assert.Equal(Vector2.zero, ((RectTransform)panel.transform).pivot);
     }
 }

@@ -58,7 +58,10 @@ namespace QuadeVo.AtoB
             for (int i = 0; i < count; i++)
             {
                 AtoBItem item = CreateItem(itemBasePrefab, pos, type);
-                item.gameObject.SetActive(false);
+                if (item != null)
+                {
+                    item.gameObject.SetActive(false);
+                }
                 items.Add(item);
             }
 
