@@ -38,8 +38,8 @@ public class LevelsScroll : MonoBehaviour
             Destroy(child.gameObject);
         }
 
-        // Earlier creation coroutines are not stopped, so reopening quickly can run two fills into
-        // the same container.
+        // An earlier fill still running is stopped, so reopening quickly fills the container once.
+        StopAllCoroutines();
         StartCoroutine(GradualCreation());
     }
 

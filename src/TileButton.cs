@@ -92,9 +92,9 @@ public class TileButton : MonoBehaviour, IPointerClickHandler
 
     private void UpdateCurrencyStatus(int balance)
     {
-        // Premium decorations are gated by membership, not coins, so balance changes don't touch
-        // them.
-        if (IsPremium)
+        // Premium decorations are gated by membership, not coins, and a bought or plain tile costs
+        // nothing, so balance changes don't touch them.
+        if (IsPremium || !isCostCoins)
         {
             return;
         }
@@ -180,7 +180,7 @@ public class TileButton : MonoBehaviour, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         // The no-coins prompt fires at most once per second; the flag is cleared, then restored
-        // after a second.
+        // after a second if the balance is still short.
         if (noCoins)
         {
             NoCoins?.Invoke();
@@ -203,9 +203,9 @@ public class TileButton : MonoBehaviour, IPointerClickHandler
         // The coin charge is raised only once; after that the button acts as a normal selection.
         if (isCostCoins)
         {
+            isCostCoins = false; 
             DecorationPurchased?.Invoke(_price);
             GameLogic.instance.SaveBoughtDecoration(false);
-            isCostCoins = false; 
             _priceText.gameObject.SetActive(false);
         }
     }
@@ -213,7 +213,7 @@ public class TileButton : MonoBehaviour, IPointerClickHandler
     private IEnumerator DelayedReEnableNoCoinsButton()
     {
         yield return new WaitForSecondsRealTime(1f);
-        noCoins = true;
+        noCoins = !isEnabled;
     }
 
     private void OnDestroy()

@@ -130,6 +130,8 @@ public class GameTests
     {
         using var play = Play.Game().OpenLevel(0).Finish().Run("click UI/Decorations/Buttons/#0");
         Assert.Equal("20", play.Text("UI/Wallet/Balance"));
+        play.Run("click UI/Decorations/Buttons/#0", "wait 1.5");
+        Assert.False(play.Active("UI/VIPPopup"));
 
         var fountain = TileManager.instance.Tiles.Single(t => t.DecorationLevel == 1);
         play.Click(fountain);
@@ -173,6 +175,9 @@ public class GameTests
         play.Run("click UI/NoPlaysPopup/Close", "click UI/Levels/Panel/Grid/#0", "wait 1");
         Assert.Equal("level1", GameLogic.instance.CurrentLevel);
         Assert.False(play.Active("UI/Levels/Panel"));
+
+        play.Run("click UI/Back", "wait 1", "click UI/Menu/Lobby/Gallery", "key Escape", "call UI/Levels LevelsScroll.ShowPanel true", "wait 1");
+        Assert.Equal(3, play.Find("UI/Levels/Panel/Grid").transform.childCount);
     }
 
     [Fact]
