@@ -83,6 +83,10 @@ public class PhotoshootHelper : MonoBehaviour
 
         screenShot.Apply();
 
+        _camera.targetTexture = null;
+        RenderTexture.active = null;
+        Destroy(rt);
+
         // Width and height hold the largest x and y found, not sizes, until the subtraction below.
         Rect boundingBox = new Rect(float.PositiveInfinity, float.PositiveInfinity, float.NegativeInfinity,
             float.NegativeInfinity);
@@ -107,27 +111,29 @@ public class PhotoshootHelper : MonoBehaviour
             }
         }
 
+        // With no opaque pixel the whole frame is kept.
+        if (float.IsInfinity(boundingBox.x))
+        {
+            boundingBox = new Rect(0, 0, width - 1, height - 1);
+        }
+
         // Maximum x becomes a width; 40 to 199 gives 160 columns.
         boundingBox.width = boundingBox.width - boundingBox.x + 1;
 
         // With 160 columns and a ratio of 0.8 the height becomes 128, counted up from the lowest
-        // opaque row.
+        // opaque row and cut at the top of the frame.
         if (_heightToWidth > 0)
         {
-            boundingBox.height = Mathf.RoundToInt(boundingBox.width * _heightToWidth);
+            boundingBox.height = Mathf.Min(Mathf.RoundToInt(boundingBox.width * _heightToWidth), height - boundingBox.y);
         }
 
-        // If no pixel is opaque the box keeps its infinite values and these casts give no usable
-        // size.
         var finalTexture = new Texture2D((int)boundingBox.width, (int)boundingBox.height);
 
         finalTexture.SetPixels(
             screenShot.GetPixels((int)boundingBox.x, (int)boundingBox.y, (int)boundingBox.width, (int)boundingBox.height)
         );
 
-        _camera.targetTexture = null;
-        RenderTexture.active = null;
-        Destroy(rt);
+        Destroy(screenShot);
 
         return finalTexture;
     }
@@ -151,6 +157,7 @@ public class PhotoshootHelper : MonoBehaviour
     {
         var tex = Screenshot();
         byte[] bytes = tex.EncodeToPNG();
+        Destroy(tex);
 
         // Always the same name, so each share overwrites the last image.
         var path = Path.Combine(SavesPath, "share.png");
