@@ -379,7 +379,10 @@ public class GameUIManager : MonoSingleton<GameUIManager>
     {
         // GameLogic may already be destroyed during teardown.
         if (GameLogic.instance != null)
+        {
             GameLogic.instance.LevelCompleted -= OnLevelCompleted;
+            GameLogic.instance.DecorationsCompleted -= OnDecorationsCompleted;
+        }
         TileButton.NoCoins -= OnNoCoins;
         LobbyButtons.GalleryClicked -= OpenLevelsGrid;
     }

@@ -9,14 +9,22 @@ public class GiftAnimation : MonoBehaviour
     [SerializeField]
     private Transform _target;
 
-    [SerializeField]
     void Start()
     {
         
     }
 
+    private bool _isFlying;
+
     public void OpenGift()
     {
+        // A flight in progress is not restarted, so the gift returns to where it started.
+        if (_isFlying)
+        {
+            return;
+        }
+
+        _isFlying = true;
         StartCoroutine(GiftFly());
     }
 
@@ -37,6 +45,7 @@ public class GiftAnimation : MonoBehaviour
         yield return new WaitForSecondsRealtime(0.2f);
         // Returns to the start after a short pause so the gift can be reused.
         transform.position = originalPosition;
+        _isFlying = false;
 
 
     }

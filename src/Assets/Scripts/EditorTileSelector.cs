@@ -117,14 +117,14 @@ namespace Assets.Scripts
                 tileButton.Clicked += OnClickedTileButton;
             }
 
-            // With one match or none, nothing is preselected.
-            if (_buttons.Count <= 1)
+            // With no match, nothing is preselected.
+            if (_buttons.Count == 0)
             {
                 return;
             }
 
-            _buttons[1].SetSelected(true);
-            _previousButton = _buttons[1];
+            _buttons[0].SetSelected(true);
+            _previousButton = _buttons[0];
         }
 
         /// <summary>

@@ -285,7 +285,7 @@ namespace Assets.Scripts
         public string GetLevelNameByType(int type)
         {
             var tileData = _metadata.LevelTiles[GameLogic.instance.GetGlobalTypeByInternalType(type)];
-            print("loading level " + tileData.Name);
+            print("loading level " + tileData?.Name);
             return tileData == null ? null : tileData.Name;
         }
 
