@@ -224,7 +224,7 @@ public class GameUIManager : MonoSingleton<GameUIManager>
     private IEnumerator DelayedSetShareVisibility()
     {
         // Waits so the current level's share state is available before deciding.
-        yield return new WaitForSecondsRealTime(0.3f);
+        yield return new WaitForSecondsRealtime(0.3f);
         _shareButton.SetActive(!GameLogic.instance.CurrentLevelState.DidShare);
         print(" Did share? " + GameLogic.instance.CurrentLevelState.DidShare + " For level " + GameLogic.instance.CurrentLevel);
     }
@@ -240,9 +240,9 @@ public class GameUIManager : MonoSingleton<GameUIManager>
         appearanceObj.gameObject.SetActive(true);
         appearanceObj.Show(true, true);
         // The notice stays up 2.6 s, then has 1 s to hide before being deactivated.
-        yield return new WaitForSecondsRealTime(2.6f);
+        yield return new WaitForSecondsRealtime(2.6f);
         appearanceObj.Show(false, true);
-        yield return new WaitForSecondsRealTime(1);
+        yield return new WaitForSecondsRealtime(1);
         appearanceObj.gameObject.SetActive(false);
     }
 
@@ -312,7 +312,7 @@ public class GameUIManager : MonoSingleton<GameUIManager>
     {
         // Visibility is decided 0.1 s later from CurrentState, so a quick second SetState wins
         // over the first.
-        yield return new WaitForSecondsRealTime(0.1f);
+        yield return new WaitForSecondsRealtime(0.1f);
         // The toolbar stays hidden after the level is completed even in the Game state.
         _toolbarAppearance.Show(CurrentState == ScreenStates.Game && !GameLogic.instance.LevelWasCompleted);
         _backButtonAppearance.Show(CurrentState != ScreenStates.World);

@@ -41,7 +41,7 @@ public class LobbyButtons : MonoBehaviour
 
     private IEnumerator ReEnableCollection()
     {
-        yield return new WaitForSecondsRealTime(2);
+        yield return new WaitForSecondsRealtime(2);
         _collectionButton.interactable = true;
     }
 

@@ -56,7 +56,7 @@ public class ShareButton : MonoBehaviour
     IEnumerator ImageShareCor(NativeShare share)
     {
         // Real-time wait, so it still elapses when timeScale is zero.
-        yield return new WaitForSecondsRealTime(0.4f);
+        yield return new WaitForSecondsRealtime(0.4f);
 
         share.Share();
         print("Sharing");

@@ -291,7 +291,7 @@ public class Tile : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, I
     {
         yield return new WaitUntil(() => _isInitialized);
         // Real time is used so the wave still plays while the game is paused or time-scaled.
-        yield return new WaitForSecondsRealTime((Coord.x + Coord.z) * 0.03f);
+        yield return new WaitForSecondsRealtime((Coord.x + Coord.z) * 0.03f);
         LeanTween.scale(gameObject, Vector3.one, .5f).setEaseOutExpo();
     }
 

@@ -212,7 +212,7 @@ public class TileButton : MonoBehaviour, IPointerClickHandler
 
     private IEnumerator DelayedReEnableNoCoinsButton()
     {
-        yield return new WaitForSecondsRealTime(1f);
+        yield return new WaitForSecondsRealtime(1f);
         noCoins = !isEnabled;
     }
 

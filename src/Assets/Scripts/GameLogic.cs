@@ -294,7 +294,7 @@ namespace Assets.Scripts
 
         System.Collections.IEnumerator DelayedRowVisibility(int rowIndex, bool visibility)
         {
-            yield return new WaitForSecondsRealTime(3.6f);
+            yield return new WaitForSecondsRealtime(3.6f);
             TileManager.instance.SetRowVisibility(rowIndex, visibility);
         }
 
