@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time => (float)Engine.time;
-        public static float realtimeSinceStartup => (float)Engine.realtime;
         public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
     }
